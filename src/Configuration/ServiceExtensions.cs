@@ -22,10 +22,10 @@ namespace Profile.Core.ApiIntegration.Configuration
             // Throws if the BaseUris section is absent, since Get returns null then.
             foreach (var baseUri in baseUriConfigs)
             {
-                configuration.AddBaseUri(new ApiIntegrationBaseUri(){
+                configuration.AddApi(new ApiConfigurationElement(){
                     Name = baseUri.Name,
                     Scope = baseUri.Scope,
-                    Uri = new Uri(baseUri.Uri),
+                    BaseAddress = new Uri(baseUri.Uri).ToString(),
                 });
             }
 

@@ -1,0 +1,9 @@
+namespace Profile.Core.Domain.Enums
+{
+    public enum CommandStatusCode
+    {
+        Success = 0,
+        ValidationError,
+        BusinessException
+    }
+}
