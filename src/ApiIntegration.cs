@@ -203,15 +203,14 @@ namespace Profile.Core.ApiIntegration
 
         /// <summary>
         /// relativePath resolves against BaseAddress with standard Uri rules. Without a trailing
-        /// slash on the base, its last segment is replaced. Any query already in the path is
-        /// overwritten by queryString, which is empty by default.
+        /// slash on the base, its last segment is replaced. A query already in the path is kept
+        /// unless a queryString is given, which then replaces it.
         /// </summary>
         private Uri CreateRequestUri(string relativePath, string queryString = "")
         {
-            var builder = new UriBuilder(new Uri(_httpClient.BaseAddress, relativePath))
-            {
-                Query = queryString
-            };
+            var builder = new UriBuilder(new Uri(_httpClient.BaseAddress, relativePath));
+            if (!string.IsNullOrEmpty(queryString))
+                builder.Query = queryString;
             return builder.Uri;
         }
 
