@@ -1,5 +1,6 @@
 using System.Net.Http.Headers;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 using Profile.Core.Domain.Commands;
 using Profile.Core.Queries;
 using Profile.Core.Queries.Abstractions;
@@ -7,12 +8,13 @@ using Profile.Core.Queries.Abstractions;
 namespace Profile.Core.ApiIntegration
 {
     /// <summary>
-    /// Base for typed service clients. Every call goes through the one injected HttpClient, so a
-    /// token set by one call stays on its default headers for later calls.
+    /// Base for typed service clients. Every call goes through the one injected HttpClient; a
+    /// token given to one call goes on that call's request alone.
     /// </summary>
     public abstract class ApiIntegration
     {
         private readonly HttpClient _httpClient;
+        private readonly AsyncLocal<string?> _accessToken = new();
 
         protected ApiIntegration(HttpClient client)
         {
@@ -28,7 +30,7 @@ namespace Profile.Core.ApiIntegration
             try
             {
                 var uri = CreateRequestUri(path);
-                var response = await _httpClient.GetAsync(uri, HttpCompletionOption.ResponseContentRead);
+                var response = await SendAsync(HttpMethod.Get, uri);
                 if (response.IsSuccessStatusCode)
                 {
                     var payLoad = await response.Content.ReadAsStringAsync();
@@ -39,9 +41,9 @@ namespace Profile.Core.ApiIntegration
             }
             catch (Exception ex)
             {
-                // Rethrowing the inner exception loses the outer wrapper and resets the stack
-                // trace of what is thrown.
-                if(ex.InnerException is not null)
+                // Only an AggregateException is unwrapped; HTTP and cancellation exceptions reach
+                // the caller as thrown.
+                if(ex is AggregateException && ex.InnerException is not null)
                     throw ex.InnerException;
                 throw;
             }
@@ -49,9 +51,7 @@ namespace Profile.Core.ApiIntegration
 
         protected async Task<IQueryResponse<TResult>> GetAsync<TResult>(string path, string accessToken)
         {
-            // Sets the default header rather than a per-request one, so calls sharing this
-            // HttpClient race on the token.
-            _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
+            _accessToken.Value = accessToken;
             return await GetAsync<TResult>(path);
         }
 
@@ -61,14 +61,14 @@ namespace Profile.Core.ApiIntegration
         /// </summary>
         protected async Task<ICommandResponse> PostAsync(string path)
         {
-            var response = await _httpClient.PostAsync(CreateRequestUri(path), new StringContent(string.Empty));
+            var response = await SendAsync(HttpMethod.Post, CreateRequestUri(path), new StringContent(string.Empty));
             var payLoad = await response.Content.ReadAsStringAsync();
             return JsonConvert.DeserializeObject<CommandResponse>(payLoad);
         }
 
         protected async Task<ICommandResponse> PostAsync(string path, string accessToken)
         {
-            _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
+            _accessToken.Value = accessToken;
             return await PostAsync(path);
         }
 
@@ -79,14 +79,14 @@ namespace Profile.Core.ApiIntegration
         protected async Task<ICommandResponse> PostAsync<TModel>(string path, TModel model) where TModel : ICommandRequest
         {
             var content = CreateHttpContent(model);
-            var response = await _httpClient.PostAsync(CreateRequestUri(path), content);
+            var response = await SendAsync(HttpMethod.Post, CreateRequestUri(path), content);
             var payLoad = await response.Content.ReadAsStringAsync();
             return JsonConvert.DeserializeObject<CommandResponse>(payLoad);
         }
 
         protected async Task<ICommandResponse> PostAsync<TModel>(string path, TModel model, string accessToken) where TModel : ICommandRequest
         {
-            _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
+            _accessToken.Value = accessToken;
             return await PostAsync(path, model);
         }
 
@@ -95,7 +95,7 @@ namespace Profile.Core.ApiIntegration
             where TModel : ICommandRequest
         {
             var content = CreateHttpContent(model);
-            var response = await _httpClient.PostAsync(CreateRequestUri(path), content);
+            var response = await SendAsync(HttpMethod.Post, CreateRequestUri(path), content);
             var payLoad = await response.Content.ReadAsStringAsync();
             return JsonConvert.DeserializeObject<CommandResponse<TResponse>>(payLoad);
         }
@@ -104,7 +104,7 @@ namespace Profile.Core.ApiIntegration
             where TResponse : ICommandResult, new()
             where TModel : ICommandRequest
         {
-            _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
+            _accessToken.Value = accessToken;
             return await PostAsync<TModel, TResponse>(path, model);
         }
 
@@ -117,7 +117,7 @@ namespace Profile.Core.ApiIntegration
             try
             {
                 var content = CreateHttpContent(model);
-                var response = await _httpClient.PostAsync(requestUri.ToString(), content);
+                var response = await SendAsync(HttpMethod.Post, requestUri, content);
                 if (response.IsSuccessStatusCode)
                 {
                     await response.Content.ReadAsStringAsync();
@@ -128,14 +128,14 @@ namespace Profile.Core.ApiIntegration
             }
             catch (Exception ex)
             {
-                if (ex.InnerException is not null) throw ex.InnerException;
+                if (ex is AggregateException && ex.InnerException is not null) throw ex.InnerException;
                 throw;
             }
         }
 
         protected async Task PostGenericAsync<TModel>(Uri requestUri, TModel model, string accessToken) where TModel : class
         {
-            _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
+            _accessToken.Value = accessToken;
             await PostGenericAsync(requestUri, model);
         }
 
@@ -149,7 +149,7 @@ namespace Profile.Core.ApiIntegration
             try
             {
                 var content = CreateHttpContent(model);
-                var response = await _httpClient.PostAsync(CreateRequestUri(path), content);
+                var response = await SendAsync(HttpMethod.Post, CreateRequestUri(path), content);
                 if (response.IsSuccessStatusCode)
                 {
                     var payLoad = await response.Content.ReadAsStringAsync();
@@ -157,12 +157,12 @@ namespace Profile.Core.ApiIntegration
                     {
                         // A top-level JSON array is unwrapped by stripping its first and last
                         // characters, so "[{...}]" becomes "{...}" for single-object results.
-                        // List<T> and DataTable keep the array. An array holding several elements
-                        // would not form valid JSON after stripping.
-                        if (typeof(TResult).Name != "List`1" && typeof(TResult).Name != "DataTable" && payLoad[0] == '[')
+                        // Collections (List<T>, arrays) and DataTable keep the array. An array holding
+                        // several elements would not form valid JSON after stripping.
+                        if (JsonSerializer.CreateDefault().ContractResolver.ResolveContract(typeof(TResult)) is not JsonArrayContract && typeof(TResult).Name != "DataTable" && payLoad[0] == '[')
                         {
                             payLoad = payLoad.Remove(0, 1);
-                            payLoad = payLoad.Remove(payLoad.Length - 1, 1);
+                            payLoad = payLoad.Remove(payLoad.TrimEnd().Length - 1);
                         }
                         return JsonConvert.DeserializeObject<TResult>(payLoad);
                     }
@@ -172,7 +172,7 @@ namespace Profile.Core.ApiIntegration
             }
             catch (Exception ex)
             {
-                if (ex.InnerException is not null) throw ex.InnerException;
+                if (ex is AggregateException && ex.InnerException is not null) throw ex.InnerException;
                 throw;
             }
 
@@ -183,8 +183,20 @@ namespace Profile.Core.ApiIntegration
             where TModel : class
             where TResult : class
         {
-            _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
+            _accessToken.Value = accessToken;
             return await PostGenericAsync<TModel, TResult>(path, model);
+        }
+
+        /// <summary>
+        /// Sends through the shared HttpClient with the calling flow's token, if any, on this
+        /// request alone.
+        /// </summary>
+        private Task<HttpResponseMessage> SendAsync(HttpMethod method, Uri requestUri, HttpContent? content = null)
+        {
+            var request = new HttpRequestMessage(method, requestUri) { Content = content };
+            if (_accessToken.Value is not null)
+                request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", _accessToken.Value);
+            return _httpClient.SendAsync(request);
         }
 
         private HttpContent CreateHttpContent<T>(T content)

@@ -58,6 +58,9 @@ namespace Profile.Core.ApiIntegration.Tests
             Assert.Equal(HttpMethod.Get, service.Request!.Method);
             Assert.Equal("http://service/api/notes/7", service.Request.RequestUri!.ToString());
             Assert.Equal("Bearer token-1", service.Request.Headers.Authorization!.ToString());
+
+            await client.Get<Note>("notes/7");
+            Assert.Null(service.Request.Headers.Authorization);
         }
 
         [Fact]
@@ -126,6 +129,8 @@ namespace Profile.Core.ApiIntegration.Tests
             Assert.Equal(4, (await Client("""[{"Id": 4}]""").Item1.PostGeneric<Note>("notes/search", new Note()))!.Id);
             var list = await Client("""[{"Id": 4}, {"Id": 5}]""").Item1.PostGeneric<List<Note>>("notes/search", new Note());
             Assert.Equal(new[] { 4, 5 }, list!.Select(n => n.Id));
+            var array = await Client("""[{"Id": 4}, {"Id": 5}]""").Item1.PostGeneric<Note[]>("notes/search", new Note());
+            Assert.Equal(new[] { 4, 5 }, array!.Select(n => n.Id));
             await Assert.ThrowsAsync<HttpRequestException>(() => Client("", HttpStatusCode.BadRequest).Item1.PostGeneric<Note>("notes/search", new Note()));
         }
     }
